@@ -274,6 +274,8 @@ namespace game1
             GameStart();
             pturn = "X";
             eturn = "0";
+            button5.Text = "X";
+            button6.Text = "0";
             EnemyClick = true;
         }
 
@@ -735,6 +737,8 @@ namespace game1
                     ResetBoard();
                     pturn = "X";
                     eturn = "0";
+                    button5.Text = "X";
+                    button6.Text = "0";
                 }
             }
             for (int i = 0; i < 3; i++)
@@ -762,6 +766,8 @@ namespace game1
                     ResetBoard();
                     pturn = "X";
                     eturn = "0";
+                    button5.Text = "X";
+                    button6.Text = "0";
                 }
             }
             if (buttons[0, 0].Text == pturn && buttons[1, 1].Text == pturn && buttons[2, 2].Text == pturn)
@@ -784,6 +790,8 @@ namespace game1
                 ResetBoard();
                 pturn = "X";
                 eturn = "0";
+                button5.Text = "X";
+                button6.Text = "0";
             }
             if (buttons[0, 2].Text == pturn && buttons[1, 1].Text == pturn && buttons[2, 0].Text == pturn)
             {
@@ -805,6 +813,8 @@ namespace game1
                 ResetBoard();
                 pturn = "X";
                 eturn = "0";
+                button5.Text = "X";
+                button6.Text = "0";
             }
         }
 
