@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using game1;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
