@@ -330,7 +330,7 @@ namespace game1
             // Opens the computer's turn, because every step of EnemyTurn runs only while this is
             // false.
             EnemyClick = false;
-            WinСheck();
+            WinCheck();
             if (FullBoard())
             {
                 MessageBox.Show("Ничья");
@@ -343,7 +343,7 @@ namespace game1
             // After a win or draw above, EnemyClick is true again, so this adds nothing to the
             // fresh board. Any opening move was already made in ChangePlayers.
             EnemyTurn();
-            WinСheck();
+            WinCheck();
             if (FullBoard())
             {
                 MessageBox.Show("Ничья");
@@ -709,7 +709,7 @@ namespace game1
         /// modifier, clears the streak and restores player X and computer 0. Each branch clears the
         /// board, so later checks in this call find no complete line.
         /// </summary>
-        private void WinСheck()
+        private void WinCheck()
         {
             for (int i = 0; i < 3; i++)
             {
