@@ -404,9 +404,6 @@ namespace game1
         private void EnemyTurn()
         {
             int k = 0;
-            // Center state is captured before any mark is placed this turn.
-            bool med = buttons[1, 1].Enabled;
-            bool hard = buttons[1, 1].Enabled;
             switch (difficulty)
             {
                 case "Лёгкая":
@@ -426,7 +423,7 @@ namespace game1
                     break;
                 case "Средняя":
                     // Applies only as "0", that is, when the player opened the board.
-                    if(eturn == "0" && EnemyClick == false && med == true)
+                    if(eturn == "0" && EnemyClick == false && buttons[1, 1].Enabled == true)
                     {
                         buttons[1, 1].Text = eturn;
                         buttons[1, 1].Enabled = false;
@@ -528,7 +525,7 @@ namespace game1
                     }
                     break;
                 case "Сложная":
-                    if(eturn == "0" && EnemyClick == false && hard == true)
+                    if(eturn == "0" && EnemyClick == false && buttons[1, 1].Enabled == true)
                     {
                         buttons[1, 1].Text = eturn;
                         buttons[1, 1].Enabled = false;
@@ -843,10 +840,9 @@ namespace game1
             // Skips the header.
             line = sr.ReadLine();
             // Missing lines read as null and leave that slot empty.
-            for (int i = 0; i < 15; i++)
+            for (int i = 0; i < records.Length; i++)
             {
-                string text = sr.ReadLine();
-                records[i].GetScore(text);
+                records[i].GetScore(sr.ReadLine());
             }
             sr.Close();
             // Opened only after the reader is closed. Passing false truncates the file before the
