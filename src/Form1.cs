@@ -857,21 +857,21 @@ namespace game1
                     // The tail from slot i is rebuilt with the new entry first and the old entries
                     // shifted down one, so the last old one falls off. With i = 13 there are two
                     // entries: the new 14th, and the old 14th as 15th.
-                    Score[] dif = new Score[records.Length - i];
-                    for (int j = 0; j < dif.Length; j++) dif[j] = new Score();
-                    dif[0].score = score;
-                    dif[0].modifier = modifier;
-                    dif[0].difficulty = difficulty;
-                    dif[0].place = i+1;
-                    for (int j = 1; j < dif.Length; j++)
+                    Score[] tail = new Score[records.Length - i];
+                    for (int j = 0; j < tail.Length; j++) tail[j] = new Score();
+                    tail[0].score = score;
+                    tail[0].modifier = modifier;
+                    tail[0].difficulty = difficulty;
+                    tail[0].place = i+1;
+                    for (int j = 1; j < tail.Length; j++)
                     {
-                        dif[j] = records[i + j - 1];
+                        tail[j] = records[i + j - 1];
                         // Shifted entries take their stored place plus one.
-                        dif[j].place++;
+                        tail[j].place++;
                     }
-                    for(int j = 0; j < dif.Length; j++)
+                    for(int j = 0; j < tail.Length; j++)
                     {
-                        records[i + j] = dif[j];
+                        records[i + j] = tail[j];
                     }
                     break;
                 }
